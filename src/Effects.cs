@@ -1,5 +1,3 @@
-using Microsoft.Phone.BackgroundTransfer;
-
 namespace SketchEffect
 {
     /// <summary>

@@ -500,6 +500,7 @@ namespace SketchEffect
 
             btnShare.IsEnabled = btnEmail.IsEnabled = true;
             Effects.IsSketched = false;
+            IsImageSaved = false;
         }
     }
 }
