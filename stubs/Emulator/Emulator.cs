@@ -40,7 +40,10 @@ namespace PhoneHost
                 if (action == "tap")
                     Tap(frame, text);
                 else if (action == "type")
-                    Screen.Walk(frame.Content).OfType<TextBox>().First().Text = text;
+                {
+                    foreach (var box in Screen.Walk(frame.Content).OfType<TextBox>().Take(1))
+                        box.Text = text;
+                }
                 else if (action == "screen")
                     Show(frame);
                 else if (action == "back" && !frame.CanGoBack)

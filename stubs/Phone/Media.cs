@@ -38,7 +38,7 @@ namespace System.Windows.Media
 
 namespace System.Windows.Media.Imaging
 {
-    public enum BitmapCreateOptions { None, DelayCreation }
+    public enum BitmapCreateOptions { None }
 
     public class BitmapImage : ImageSource
     {

@@ -90,7 +90,7 @@ namespace Microsoft.Phone.Controls
                         if (location != null)
                             Navigate(new Uri(uri, location));
                         else
-                            Navigated?.Invoke(this, new NavigationEventArgs { Uri = uri });
+                            Navigated?.Invoke(this, new NavigationEventArgs());
                     });
                 }
                 catch (AggregateException e)
@@ -127,12 +127,7 @@ namespace Microsoft.Phone.Shell
 
     public class ApplicationBarIconButton : ApplicationBarMenuItem
     {
-        public ApplicationBarIconButton(Uri iconUri)
-        {
-            IconUri = iconUri;
-        }
-
-        public Uri IconUri { get; set; }
+        public ApplicationBarIconButton(Uri iconUri) { }
     }
 }
 

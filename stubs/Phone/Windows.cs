@@ -130,8 +130,5 @@ namespace System.Windows.Navigation
         public void GoBack() => frame.GoBack();
     }
 
-    public class NavigationEventArgs : EventArgs
-    {
-        public Uri Uri { get; internal set; }
-    }
+    public class NavigationEventArgs : EventArgs { }
 }
