@@ -23,12 +23,7 @@ namespace System.Windows.Media
 
     public class SolidColorBrush : Brush
     {
-        public SolidColorBrush(Color color)
-        {
-            Color = color;
-        }
-
-        public Color Color { get; set; }
+        public SolidColorBrush(Color color) { }
     }
 
     public class ImageSource { }
