@@ -95,13 +95,14 @@ namespace SketchEffect
                 
                 // Luma weights are 30/59/11 percent. Each channel is shifted by the same amount,
                 // so a pixel keeps its hue while taking on the dodge brightness. For example, RGB
-                // 200,100,0 has luma 119, and with a dodge of 150 it becomes 231,131,31.
+                // 200,100,0 has luma 119, and with a dodge of 150 it becomes 231,131,31. The shift
+                // is negative where the dodge is below the luma, so channels are kept in 0 to 255.
                 int gray = (R * 30 + G * 59 + B * 11) / 100;
                 int increase = dodg - gray;
 
-                R = (R + increase) > 255 ? 255 : R + increase;
-                G = (G + increase) > 255 ? 255 : G + increase;
-                B = (B + increase) > 255 ? 255 : B + increase;
+                R = (R + increase) > 255 ? 255 : (R + increase) < 0 ? 0 : R + increase;
+                G = (G + increase) > 255 ? 255 : (G + increase) < 0 ? 0 : G + increase;
+                B = (B + increase) > 255 ? 255 : (B + increase) < 0 ? 0 : B + increase;
 
                 _resultSketch[i] = unchecked((int)0xFF000000) | (R << 16) | (G << 8) | (B);
             }

@@ -262,6 +262,8 @@ namespace SketchEffect
             if (App.IsEffectApplied)
             {
                 SaveImageToGallery();
+                if (!IsImageSaved)
+                    return;
                 ToastPrompt toast = new ToastPrompt();
                 toast.Background = new SolidColorBrush(Colors.Black);
                 toast.Foreground = new SolidColorBrush((Color)Resources["PhoneAccentColor"]);
@@ -287,6 +289,8 @@ namespace SketchEffect
             if (App.IsEffectApplied)
             {                
                 SaveImageToGallery();
+                if (!IsImageSaved)
+                    return;
                 ToastPrompt toast = new ToastPrompt();
                 toast.Background = new SolidColorBrush(Colors.Black);
                 toast.Foreground = new SolidColorBrush((Color)Resources["PhoneAccentColor"]);
@@ -351,7 +355,6 @@ namespace SketchEffect
         /// </summary>
         private void SaveImageToGallery()
         {
-            IsImageSaved = true;
             string fileName = "AfterEffectPhoto";
             IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
 
@@ -377,6 +380,7 @@ namespace SketchEffect
             try
             {
                 mediaLibrary.SavePicture(picName, fileStream);
+                IsImageSaved = true;
             }
             catch (InvalidOperationException)
             {

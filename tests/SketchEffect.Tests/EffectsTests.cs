@@ -23,6 +23,13 @@ namespace SketchEffect.Tests
 
             Assert.Equal(Rgb(231, 131, 31), Effects.SketchPixels(0)[0]);
             Assert.Equal(Rgb(150, 150, 150), Effects.SketchPixels(1)[0]);
+
+            // Green beside white blurs to an inverted 91: the dodge is 255 * 85 / 165 = 131, below
+            // the luma of 150, so the shift of -19 stops red and blue at 0.
+            Source(Rgb(0, 255, 0), Rgb(255, 255, 255));
+            Effects.IsSketched = false;
+
+            Assert.Equal(Rgb(0, 236, 0), Effects.SketchPixels(0)[0]);
         }
 
         [Fact]
