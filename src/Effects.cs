@@ -147,7 +147,7 @@ namespace SketchEffect
                 for (int x = 0; x < width; ++x)
                 {
                     int grayValue = 0;
-                    int normalizationFator = 0;
+                    int normalizationFactor = 0;
                     int xFilterEnd = x + filterSize + 1;
 
                     for (int ny = y - filterSize; ny < yFilterEnd; ++ny)
@@ -169,13 +169,13 @@ namespace SketchEffect
                                 // about 43 million, which stays well within int range.
                                 grayValue += (255 - (R + G + B) / 3) * weight;
 
-                                normalizationFator += weight;
+                                normalizationFactor += weight;
                             }
                         }
                     }
 
-                    // The center pixel is always in bounds, so normalizationFator is never zero.
-                    grayValue /= normalizationFator;
+                    // The center pixel is always in bounds, so normalizationFactor is never zero.
+                    grayValue /= normalizationFactor;
 
                     _defaultSketch[y * width + x] = unchecked((int)0xFF000000) |
 

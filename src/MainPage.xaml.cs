@@ -49,7 +49,7 @@ namespace SketchEffect
         private static int MAX_HEIGHT = 640;
         private static int SKETCH_COLOR = 0, SKETCH_GRAY = 1;
 
-        private BackgroundWorker backroungWorker;
+        private BackgroundWorker backgroundWorker;
         private SplashScreen splashScreen;
         private Popup splashPopup;
 
@@ -61,7 +61,7 @@ namespace SketchEffect
             //Bgworker
             splashScreen = new SplashScreen();
             splashPopup = new Popup() { IsOpen = true, Child = splashScreen };
-            backroungWorker = new BackgroundWorker();
+            backgroundWorker = new BackgroundWorker();
             RunBackgroundWorker();
 
             //Application bar 
@@ -136,13 +136,12 @@ namespace SketchEffect
         /// </summary>
         private void RunBackgroundWorker()
         {
-            backroungWorker.DoWork += (s, args) =>
+            backgroundWorker.DoWork += (s, args) =>
             {
-                int miliSeconds;
-                for (miliSeconds = 100; miliSeconds < 1500; miliSeconds += 100)
+                for (int milliseconds = 100; milliseconds < 1500; milliseconds += 100)
                 {
                     Thread.Sleep(100);
-                    if (miliSeconds == 700)
+                    if (milliseconds == 700)
                     {
                         this.Dispatcher.BeginInvoke(() =>
                         {
@@ -153,7 +152,7 @@ namespace SketchEffect
             };
             // The application bar is only shown once the splash popup closes, so no button can be
             // pressed while the splash covers the page.
-            backroungWorker.RunWorkerCompleted += (s, args) =>
+            backgroundWorker.RunWorkerCompleted += (s, args) =>
             {
                 this.Dispatcher.BeginInvoke(() =>
                 {
@@ -161,7 +160,7 @@ namespace SketchEffect
                     this.ApplicationBar.IsVisible = true;
                 });
             };
-            backroungWorker.RunWorkerAsync();
+            backgroundWorker.RunWorkerAsync();
         }
 
         /// <summary>
