@@ -457,9 +457,9 @@ namespace SketchEffect
             {
                 // The color pass runs first because the gray mode just returns the buffer that
                 // this pass fills. It is served from the cache once IsSketched is set.
-                Effects.SketchPixels(0);
+                Effects.SketchPixels(SKETCH_COLOR);
 
-                if (effectType == 0)
+                if (effectType == SKETCH_COLOR)
                 {
                     resultPixels= Effects.SketchPixels(SKETCH_COLOR);
                 }
