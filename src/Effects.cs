@@ -13,10 +13,6 @@ namespace SketchEffect
 
         public static bool IsSketched { get; set; }
 
-        public Effects()
-        {
-        }
-        
         /// <summary>
         /// Type 0 computes, or returns the cached, color sketch. Any other type returns
         /// _defaultSketch, which after the color pass holds the gray dodge image; before any color

@@ -430,7 +430,7 @@ namespace SketchEffect
 
                 if (ContentPanel.Children.Contains(adControl))
                 {
-                    adControl.Visibility = System.Windows.Visibility.Visible;
+                    adControl.Visibility = Visibility.Visible;
                 }
                 GetSketch(SKETCH_COLOR);
             }
@@ -444,7 +444,7 @@ namespace SketchEffect
         {
             App.IsEffectApplied = true;
             image1.Opacity = 0.3d;
-            ProgressBarPanel.Visibility = System.Windows.Visibility.Visible;
+            ProgressBarPanel.Visibility = Visibility.Visible;
 
             btnCamera.IsEnabled = false;
             btnGallery.IsEnabled = false;
@@ -475,7 +475,7 @@ namespace SketchEffect
                     WriteableBitmap wb = new WriteableBitmap(width, height);
                     Array.Copy(resultPixels, wb.Pixels, resultPixels.Length);
 
-                    ProgressBarPanel.Visibility = System.Windows.Visibility.Collapsed;
+                    ProgressBarPanel.Visibility = Visibility.Collapsed;
                     image1.Opacity = 1.0d;
                     image1.Source = App.SourceImage = App.ResultImage = wb;
 
